@@ -1,0 +1,7 @@
+namespace AYUI.UIData
+{
+    public enum AY_EffectType
+    {
+        None
+    }
+}

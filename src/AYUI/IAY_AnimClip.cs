@@ -1,0 +1,7 @@
+namespace AYUI.UIFrame
+{
+    public interface IAY_AnimClip
+    {
+        void Play(string animName);
+    }
+}
