@@ -60,13 +60,13 @@ public class SdkTests
         form.AddField("data", "form");
         AY_Helper.NetworkHelper("https://api.example/a", form, answers.Add);
         AY_Helper.NetworkHelper("https://api.example/b", 5, form, answers.Add);
-        AY_Helper.NetworkHelper("https://api.example/c", "{}", answers.Add, new Dictionary<string, string> { { "Content-Type", "application/json" } });
+        AY_Helper.NetworkHelper("https://api.example/c", "data=body", answers.Add, new Dictionary<string, string> { { "Content-Type", "application/json" } });
         World.Run(5, () => answers.Count == 3);
         Assert.Equal(3, answers.Count(www => www.isDone && www.error == null));
         var requests = World.Tracker.Requests;
         Assert.Contains(("/a", "form"), requests);
         Assert.Contains(("/b", "form"), requests);
-        Assert.Contains(("/c", null), requests);
+        Assert.Contains(("/c", "body"), requests);
     }
 
     [Fact]

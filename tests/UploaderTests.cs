@@ -88,6 +88,7 @@ public class UploaderTests
         Environment.SetEnvironmentVariable("WWW_HOST", "http://127.0.0.1:" + ((IPEndPoint)closing.LocalEndpoint).Port);
         AY_GTA_Uploader.UploadEvent(Base, Event("f1"));
         World.Run(3, () => closing.Pending());
+        Assert.True(closing.Pending());
         closing.AcceptTcpClient().Close();
         closing.Stop();
         Environment.SetEnvironmentVariable("WWW_HOST", World.Tracker.Url);
