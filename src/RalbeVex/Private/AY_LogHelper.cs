@@ -32,7 +32,7 @@ namespace RalbeVex.Private
 				debugLogs.RemoveAt(debugLogs.Count - 1);
 			}
 
-			debugLog = string.Format("{0}:\n {1}", DateTime.Now.ToString("yy-MM-dd hh:mm:ss fff"), debugLog);
+			debugLog = string.Format("{0}:\n {1}", DateTime.Now.ToString("yy-MM-dd HH:mm:ss fff"), debugLog);
 			debugLogs.Insert(0, debugLog);
 
 			Debug.Log(debugLog);

@@ -77,9 +77,8 @@ namespace RalbeVex.Private
                 int totalTop = (Screen.width - totalWidth) / 2;
 
                 // Container
-                GUIStyle guiStyleLabel = GUI.skin.GetStyle("Label");
-                // This changes the shared skin's Label style, so later labels that use it are
-                // centred too.
+                // A copy of the skin's Label style, so only the dialog's labels are centred.
+                GUIStyle guiStyleLabel = new GUIStyle(GUI.skin.GetStyle("Label"));
                 guiStyleLabel.alignment = TextAnchor.UpperCenter;
 
                 GUI.Box(new Rect(totalTop, totalLeft, totalWidth, totalHeight), string.Empty);
@@ -113,7 +112,7 @@ namespace RalbeVex.Private
                 int totalTop = (Screen.width - totalWidth) / 2;
 
                 // Container
-                GUIStyle guiStyleLabel = GUI.skin.GetStyle("Label");
+                GUIStyle guiStyleLabel = new GUIStyle(GUI.skin.GetStyle("Label"));
                 guiStyleLabel.alignment = TextAnchor.UpperCenter;
 
                 GUI.Box(new Rect(totalTop, totalLeft, totalWidth, totalHeight), string.Empty);
