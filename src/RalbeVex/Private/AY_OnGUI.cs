@@ -71,18 +71,17 @@ namespace RalbeVex.Private
             void OpenAlertDialogOneOnGUI() {
                 int totalWidth = Screen.width / 2;
                 int totalHeight = Screen.height / 5;
-                // totalLeft is used as the y position and totalTop as the x position. For
-                // 1920x1080 this gives a 960x216 box at x 480, y 432.
-                int totalLeft = (Screen.height - totalHeight) / 2;
-                int totalTop = (Screen.width - totalWidth) / 2;
+                // For 1920x1080 this gives a 960x216 box at x 480, y 432.
+                int totalTop = (Screen.height - totalHeight) / 2;
+                int totalLeft = (Screen.width - totalWidth) / 2;
 
                 // Container
                 // A copy of the skin's Label style, so only the dialog's labels are centred.
                 GUIStyle guiStyleLabel = new GUIStyle(GUI.skin.GetStyle("Label"));
                 guiStyleLabel.alignment = TextAnchor.UpperCenter;
 
-                GUI.Box(new Rect(totalTop, totalLeft, totalWidth, totalHeight), string.Empty);
-                GUILayout.BeginArea(new Rect(totalTop, totalLeft, totalWidth, totalHeight));
+                GUI.Box(new Rect(totalLeft, totalTop, totalWidth, totalHeight), string.Empty);
+                GUILayout.BeginArea(new Rect(totalLeft, totalTop, totalWidth, totalHeight));
                 GUILayout.Label(alertTitle, guiStyleLabel);
                 GUILayout.Space(10);
                 GUILayout.Label(alertMessage, guiStyleLabel);
@@ -92,8 +91,8 @@ namespace RalbeVex.Private
                 int cancelHeight = totalHeight / 4;
                 // Cancel takes the right half of the box's bottom quarter, and in the two-button
                 // form OK takes the left half. For 1920x1080 each button is 480x54.
-                int cancelLeft = totalTop + totalWidth - cancelWidth;
-                int cancelTop = totalLeft + totalHeight - cancelHeight;
+                int cancelLeft = totalLeft + totalWidth - cancelWidth;
+                int cancelTop = totalTop + totalHeight - cancelHeight;
 
                 if (GUI.Button(new Rect(cancelLeft, cancelTop, cancelWidth, cancelHeight), alertCancelLabel)) {
                     // The action runs before the object is destroyed, so if it throws, the dialog
@@ -108,15 +107,15 @@ namespace RalbeVex.Private
             void OpenAlertDialogTwoOnGUI() {
                 int totalWidth = Screen.width / 2;
                 int totalHeight = Screen.height / 5;
-                int totalLeft = (Screen.height - totalHeight) / 2;
-                int totalTop = (Screen.width - totalWidth) / 2;
+                int totalTop = (Screen.height - totalHeight) / 2;
+                int totalLeft = (Screen.width - totalWidth) / 2;
 
                 // Container
                 GUIStyle guiStyleLabel = new GUIStyle(GUI.skin.GetStyle("Label"));
                 guiStyleLabel.alignment = TextAnchor.UpperCenter;
 
-                GUI.Box(new Rect(totalTop, totalLeft, totalWidth, totalHeight), string.Empty);
-                GUILayout.BeginArea(new Rect(totalTop, totalLeft, totalWidth, totalHeight));
+                GUI.Box(new Rect(totalLeft, totalTop, totalWidth, totalHeight), string.Empty);
+                GUILayout.BeginArea(new Rect(totalLeft, totalTop, totalWidth, totalHeight));
                 GUILayout.Label(alertTitle, guiStyleLabel);
                 GUILayout.Space(10);
                 GUILayout.Label(alertMessage, guiStyleLabel);
@@ -124,8 +123,8 @@ namespace RalbeVex.Private
 
                 int okWidth = totalWidth / 2;
                 int okHeight = totalHeight / 4;
-                int okLeft = totalTop;
-                int okTop = totalLeft + totalHeight - okHeight;
+                int okLeft = totalLeft;
+                int okTop = totalTop + totalHeight - okHeight;
 
                 if (GUI.Button(new Rect(okLeft, okTop, okWidth, okHeight), alertOkLabel)) {
                     if (alertActionOk != null)
@@ -136,8 +135,8 @@ namespace RalbeVex.Private
 
                 int cancelWidth = totalWidth / 2;
                 int cancelHeight = totalHeight / 4;
-                int cancelLeft = totalTop + totalWidth - cancelWidth;
-                int cancelTop = totalLeft + totalHeight - cancelHeight;
+                int cancelLeft = totalLeft + totalWidth - cancelWidth;
+                int cancelTop = totalTop + totalHeight - cancelHeight;
 
                 if (GUI.Button(new Rect(cancelLeft, cancelTop, cancelWidth, cancelHeight), alertCancelLabel)) {
                     if (alertActionCancel != null)
