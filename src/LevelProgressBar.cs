@@ -24,8 +24,8 @@ public class LevelProgressBar : MonoBehaviour, IAY_AnimClip
             {
                 // A newly won level grows the ring by one level's share, e.g. sub-level 3 of 10
                 // goes from 0.2 to 0.3.
-                from = (float)(selectedSubLevel - 1) / (float)levelCount;
-                to = (float)(selectedSubLevel) / (float)levelCount;
+                from = (float)(selectedSubLevel - 1) / levelCount;
+                to = (float)selectedSubLevel / levelCount;
                 sectorGraphic.Degrees = 360f * from;
             }
             else
@@ -39,7 +39,7 @@ public class LevelProgressBar : MonoBehaviour, IAY_AnimClip
                 {
                     // Ring shows levels finished before the top sub-level, e.g. sub-level 4 of 12
                     // gives 90 degrees.
-                    sectorGraphic.Degrees = (float)System.Convert.ToInt32(360 * (player.TopSubLevel - 1)) / (float)levelCount;
+                    sectorGraphic.Degrees = (float)(360 * (player.TopSubLevel - 1)) / levelCount;
                 }
             }
         }

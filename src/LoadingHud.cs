@@ -20,7 +20,7 @@ public class LoadingHud : AY_HudView
     public override void OnInit()
     {
         base.OnInit();
-        AYUI.UIFrame.AY_ViewUtil.TransformFullParent(rectTransform);
+        AY_ViewUtil.TransformFullParent(rectTransform);
 
         BtnActions.Add("btn_StopLoading", TimeoutStopLoading);
         BtnActions.Add("btn_AndroidBack", ForAndroidBackStopLoading);
@@ -28,7 +28,7 @@ public class LoadingHud : AY_HudView
 
     public override void OnLoad(object args)
     {
-        base.OnLoad(args as object);
+        base.OnLoad(args);
 
 		Dictionary<string,object> argDict = (Dictionary<string,object>)args;
 		// The caller must pass both keys with boxed float and bool values, or these casts throw.
